@@ -38,25 +38,25 @@ public class Boss : MonoBehaviour
 
     private void OnTriggerEnter(Collider other)
     {
-        // A matching hit costs a life and flips the colour, while a same-colour hit adds a life
-        // instead.
-        if (other.CompareTag("RedLaser") && !isGreen)
+        // An opposite-colour hit costs a life and flips the colour, while a same-colour hit adds a
+        // life instead.
+        if (other.CompareTag("GreenLaser") && !isGreen)
         {
             lives--;
             isGreen = true;
             indicator.GetComponent<Renderer>().material = greenHead;
         }
-        else if (other.CompareTag("GreenLaser") && isGreen)
+        else if (other.CompareTag("RedLaser") && isGreen)
         {
             lives--;
             isGreen = false;
             indicator.GetComponent<Renderer>().material = redHead;
         }
-        else if (other.CompareTag("GreenLaser") && !isGreen)
+        else if (other.CompareTag("RedLaser") && !isGreen)
         {
             lives += 1;
         }
-        else if (other.CompareTag("RedLaser") && isGreen)
+        else if (other.CompareTag("GreenLaser") && isGreen)
         {
             lives += 1;
         }
