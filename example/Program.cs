@@ -28,9 +28,10 @@ while (true)
         }
     }
     Engine.Step();
-    if (MainScene.Hud() != shown)
+    var hud = MainScene.Hud();
+    if (hud != shown)
     {
-        Console.WriteLine(shown = MainScene.Hud());
+        Console.WriteLine(shown = hud);
     }
     Thread.Sleep(20);
 }
