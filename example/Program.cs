@@ -70,7 +70,6 @@ public static class MainScene
         new GameObject("Main Camera").AddComponent<Move>().transform.position = new Vector3(0, 10, -10);
     }
 
-    // What a player would see: the active texts and buttons, and the boss's colour.
     public static string Hud()
     {
         var texts = Object.FindObjectsOfType<TextMeshProUGUI>().Select(t => t.text);

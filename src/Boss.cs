@@ -27,7 +27,10 @@ public class Boss : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        enemy.SetDestination(player.position);
+        if (player != null)
+        {
+            enemy.SetDestination(player.position);
+        }
         // This is checked every frame, so the victory screen opens on the frame lives reach zero.
         if (lives == 0)
         {

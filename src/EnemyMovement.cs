@@ -24,8 +24,11 @@ public class EnemyMovement : MonoBehaviour
     {
         // The force follows the unit direction to the player, so its strength depends only on
         // speed and not on distance.
-        Vector3 lookDir = (player.transform.position - gameObject.transform.position).normalized;
-        rb.AddForce(lookDir * speed);
+        if (player != null)
+        {
+            Vector3 lookDir = (player.transform.position - gameObject.transform.position).normalized;
+            rb.AddForce(lookDir * speed);
+        }
         // The enemy is removed after falling below y -1 or after taking two RedLaser hits.
         if (transform.position.y < -1f || lives == 0)
         {

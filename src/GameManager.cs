@@ -28,9 +28,9 @@ public class GameManager : MonoBehaviour
     {
         // The player and boss are looked up every frame so the HUD always shows their current
         // lives.
-        lives = FindAnyObjectByType<PlayerMovement>().lives;
+        lives = FindAnyObjectByType<PlayerMovement>()?.lives ?? lives;
         livesText.text = "Lives: " + lives;
-        bossLives = FindAnyObjectByType<Boss>().lives;
+        bossLives = FindAnyObjectByType<Boss>()?.lives ?? bossLives;
         bossLivesText.text = "Boss Lives: " + bossLives;
         // This is refetched every frame and is never read inside this class.
         spawnManager = GetComponent<SpawnManager>();
@@ -46,6 +46,7 @@ public class GameManager : MonoBehaviour
         endGamePanel.gameObject.SetActive(true);
         victoryText.gameObject.SetActive(true);
         restartBtn.gameObject.SetActive(true);
+        isGameAlive = false;
         // Restart reloads the active scene, which rebuilds every object and resets all game state.
         restartBtn.onClick.AddListener(restartGame);
     }

@@ -81,6 +81,10 @@ public class SpawnManager : MonoBehaviour
             co = StartCoroutine(spawnLaserOfDestruction());
             lsaerOn = true;
         }
+        else if (!isGameAlive && co != null)
+        {
+            StopCoroutine(co);
+        }
     }
 
     private Vector3 spawnPos()

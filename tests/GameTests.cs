@@ -100,6 +100,8 @@ public class GameTests
     [Fact]
     public void HudFollowsThePlayerAndTheBoss()
     {
+        var printed = new System.IO.StringWriter();
+        Console.SetOut(printed);
         Load();
         ClearWaves(4);
         Touch(WaitForLaser("RedLaser"), Player);
@@ -109,6 +111,7 @@ public class GameTests
         Assert.StartsWith("Lives: 2 | Boss Lives: 2 |", Hud());
         Touch(WaitForLaser("RedLaser"), All<Boss>()[0]);
         Assert.Contains("Boss Lives: 3", Hud());
+        Assert.DoesNotContain("Exception", printed.ToString());
     }
 
     [Fact]
@@ -189,6 +192,8 @@ public class GameTests
         Touch(WaitForLaser("GreenLaser"), boss);
         Assert.Empty(All<Boss>());
         Assert.Contains("You Win! | [Restart]", Hud());
+        Frames(300);
+        Assert.Empty(All<LaserMovement>());
     }
 
     [Fact]

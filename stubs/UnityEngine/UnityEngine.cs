@@ -146,7 +146,6 @@ namespace UnityEngine
         internal static List<Coroutine> coroutines = new();
         internal static int frame;
         private static HashSet<(Collider, Collider)> contacts = new();
-        private static HashSet<string> logged = new();
 
         // What is on the active objects still in the scene; a GameObject counts as its own.
         internal static List<T> Components<T>() => scene.Where(o => o.activeInHierarchy).SelectMany(o => o.components.Append<Object>(o).OfType<T>()).ToList();
@@ -234,7 +233,6 @@ namespace UnityEngine
             return Math.Abs(distance.x) <= reach.x && Math.Abs(distance.y) <= reach.y && Math.Abs(distance.z) <= reach.z;
         }
 
-        // An exception is written once per distinct text, as the engine's console collapses repeats.
         private static void Send(MonoBehaviour target, string message, params object[] arguments)
         {
             try
@@ -243,11 +241,7 @@ namespace UnityEngine
             }
             catch (Exception exception)
             {
-                var text = exception.GetType().Name + ": " + exception.Message;
-                if (logged.Add(text))
-                {
-                    Console.WriteLine(text);
-                }
+                Console.WriteLine(exception.GetType().Name + ": " + exception.Message);
             }
         }
     }
@@ -321,7 +315,6 @@ namespace UnityEngine
         public void AddForce(Vector3 force) => velocity = velocity + force * Time.deltaTime;
     }
 
-    // A box of the given size centred on its object.
     public class Collider : Component
     {
         public Vector3 size = new Vector3(1, 1, 1);
@@ -390,7 +383,6 @@ namespace UnityEngine.EventSystems
 {
     public static class EventSystem
     {
-        // Hands a click to the active button.
         public static void Submit() => Object.FindAnyObjectByType<UI.Button>()?.onClick.ToList().ForEach(listener => listener());
     }
 }
