@@ -17,7 +17,7 @@ public class SpawnManager : MonoBehaviour
     public int aliveEnemy;
     public int aliveBoss;
     public int difficulity;
-    private bool lsaerOn = false;
+    private bool laserOn = false;
     private GameObject player;
     public GameObject[] enemies;
     public GameObject[] laser;
@@ -48,7 +48,7 @@ public class SpawnManager : MonoBehaviour
             // wave size, giving early waves of 1, 2, 3, 4 and 5.
             if (difficulity < 5)
             {
-                lsaerOn = true;
+                laserOn = true;
                 spawnEnemy(numberOfEnemy, 0);
             }
             else if (difficulity >= 5 && difficulity < 7)
@@ -63,23 +63,23 @@ public class SpawnManager : MonoBehaviour
                 gameManager.bossIncoming();
             }
         }
-        // lsaerOn is set during the early waves so that this block runs only once, at difficulity
+        // laserOn is set during the early waves so that this block runs only once, at difficulity
         // 5. It also resets the wave size to 1, so the type-1 waves have 1 and then 2 enemies.
-        if (difficulity == 5 && lsaerOn)
+        if (difficulity == 5 && laserOn)
         {
             numberOfEnemy = 1;
             playerMovement.canJump = true;
-            lsaerOn = false;
+            laserOn = false;
             co = StartCoroutine(spawnLaser());
         }
-        else if (difficulity == 7 && !lsaerOn)
+        else if (difficulity == 7 && !laserOn)
         {
             // co was started at difficulity 5, and every wave raises difficulity by one, so co is
             // set by the time this runs.
             StopCoroutine(co);
             numberOfEnemy = 1;
             co = StartCoroutine(spawnLaserOfDestruction());
-            lsaerOn = true;
+            laserOn = true;
         }
         else if (!isGameAlive && co != null)
         {
